@@ -8,7 +8,7 @@ public class HLP : MonoBehaviour
     public enum baseProps {Liquid, Foamy, Thick, Rocks, Ice}
 	public enum containerProps {Bowl, Cup, Coconut, Hat}
 	public enum utensilProps {Spoon, Ice_cream_scoop, Chopsticks, Fork, Straw}
-	public enum ingredientProps {None, Flies, Meatballs, Meat_slices, Celery, Mushrooms, Carrot, Poison_mushrooms, Seaweed, Onions, Fish_tail, Shrimp, Mussels, Rice, Noodles, Wontons, Croutons, Candy_cane, Cooked_egg, Orange_wedge, Cocktail_umbrella, Batteries}
+	public enum ingredientProps {Empty, Flies, Meatballs, Meat_slices, Celery, Mushrooms, Carrot, Poison_mushrooms, Seaweed, Onions, Fish_tail, Shrimp, Mussels, Rice, Noodles, Wontons, Croutons, Candy_cane, Cooked_egg, Orange_wedge, Cocktail_umbrella, Batteries}
 	
 	public enum redProps {Liquid, Solid, Bowl, Bowl_like, Not_bowl, Spoon, Spoon_like, Not_spoon, Meat, Vegetable, Seafood, Grains, Ingredient}
 	public enum blueProps {Not_opaque, Opaque, Crockery, Not_crockery, Utensil, Not_utensil, Edible, Inedible}
@@ -81,7 +81,7 @@ public class HLP : MonoBehaviour
 		grains.Add(ingredientProps.Croutons);
 		
 		// The checks run in order, so an ingredient listed in two groups gets the first match.
-		// Anything in no list, including None, falls through to the general Ingredient value.
+		// Anything in no list, including Empty, falls through to the general Ingredient value.
 		if(meat.Contains(input)){return redProps.Meat;}
 		else if(vegetable.Contains(input)){return redProps.Vegetable;}
 		else if(seafood.Contains(input)){return redProps.Seafood;}
@@ -135,7 +135,7 @@ public class HLP : MonoBehaviour
 	public static containerProps GetRandContainer(){return (containerProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(containerProps)).Length);}
 	public static utensilProps GetRandUtensil(){return (utensilProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(utensilProps)).Length);}
 	/// <summary>
-	/// Ingredient None has value 0, so a random ingredient can be None. It maps to red Ingredient
+	/// Ingredient Empty has value 0, so a random ingredient can be None. It maps to red Ingredient
 	/// and blue Edible.
 	/// </summary>
 	public static ingredientProps GetRandIngredient(){return (ingredientProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(ingredientProps)).Length);}
