@@ -1040,6 +1040,9 @@ public class SoupSystem : MonoBehaviour
         definitionGroup.SetActive(true);
 
         gameManagerScript.initEnd();
+
+        HLP.SaveToCSV(isSoupList, "Soups");
+        HLP.SaveToText(definitionText.text);
     }
 
     /// <summary>
