@@ -1,7 +1,6 @@
+using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 public class HlpTests
@@ -53,16 +52,36 @@ public class HlpTests
             new SoupSystem.SoupProperties(HLP.baseProps.Liquid, HLP.containerProps.Bowl, HLP.utensilProps.Spoon, HLP.ingredientProps.Rice, HLP.ingredientProps.Rice),
         };
 
+        Play.ClearSaved();
         HLP.SaveToCSV(dishes, "HlpCheck");
 
-        string file = Directory.GetFiles(Application.dataPath, "*__HlpCheck.csv").Single();
-        string[] lines = File.ReadAllLines(file);
-        File.Delete(file);
+        string[] lines = Play.TakeSaved("HlpCheck.csv");
         Assert.Equal(new[]
         {
             "[BASE],[CONTAINER],[UTENSIL],[INGREDIENT_A],[INGREDIENT_B]",
             "Ice,Hat,Ice_cream_scoop,Empty,Fish_tail",
             "Liquid,Bowl,Spoon,Rice,Rice",
         }, lines);
+    }
+
+    [Fact]
+    public void SaveToTextWritesTheDefinitionFile()
+    {
+        Play.ClearSaved();
+        HLP.SaveToText("A soup is a liquid.\nIt can be served in anything.");
+
+        Assert.Equal(new[] { "A soup is a liquid.", "It can be served in anything." }, Play.TakeSaved("Definition.txt"));
+    }
+
+    [Fact]
+    public void RandomMembersAreEveryMemberAndNoOther()
+    {
+        UnityEngine.Random.InitState(1);
+        IEnumerable<int> draws = Enumerable.Range(0, 500);
+
+        Assert.Equal(Enum.GetValues<HLP.baseProps>(), draws.Select(_ => HLP.GetRandBase()).Distinct().Order());
+        Assert.Equal(Enum.GetValues<HLP.containerProps>(), draws.Select(_ => HLP.GetRandContainer()).Distinct().Order());
+        Assert.Equal(Enum.GetValues<HLP.utensilProps>(), draws.Select(_ => HLP.GetRandUtensil()).Distinct().Order());
+        Assert.Equal(Enum.GetValues<HLP.ingredientProps>(), draws.Select(_ => HLP.GetRandIngredient()).Distinct().Order());
     }
 }
