@@ -135,7 +135,7 @@ public class HLP : MonoBehaviour
 	public static containerProps GetRandContainer(){return (containerProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(containerProps)).Length);}
 	public static utensilProps GetRandUtensil(){return (utensilProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(utensilProps)).Length);}
 	/// <summary>
-	/// Ingredient Empty has value 0, so a random ingredient can be None. It maps to red Ingredient
+	/// Ingredient Empty has value 0, so a random ingredient can be Empty. It maps to red Ingredient
 	/// and blue Edible.
 	/// </summary>
 	public static ingredientProps GetRandIngredient(){return (ingredientProps)UnityEngine.Random.Range(0, Enum.GetValues(typeof(ingredientProps)).Length);}
