@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Letterboxes the camera to 4:3 by narrowing its viewport and centring it horizontally.
+/// Letterboxes the camera to 4:3 by narrowing its viewport and centring it horizontally, or, in a
+/// window narrower than 4:3, by shortening it and centring it vertically.
 /// </summary>
 public class camFix : MonoBehaviour
 {
@@ -21,6 +22,13 @@ public class camFix : MonoBehaviour
 
         float scalewidth = 1f / scaleheight;  // obtain scaled width
 
-        cam.rect = new Rect((1f - scalewidth) / 2, 0, scalewidth, 1);  // set the camera's position and size
+        if (scaleheight < 1f)
+        {
+            cam.rect = new Rect(0, (1f - scaleheight) / 2, 1, scaleheight);  // bars above and below
+        }
+        else
+        {
+            cam.rect = new Rect((1f - scalewidth) / 2, 0, scalewidth, 1);  // set the camera's position and size
+        }
     }
 }

@@ -208,9 +208,7 @@ public class frequencyGameControl : MonoBehaviour {
 			else if (cursorPos.y < pStartPosY)
 			{
 				MoveCursor(keyTypes.up);
-				// pStartPosY minus cursorPos.y is positive in this branch, so this test never
-				// passes.
-				if ((pStartPosY - cursorPos.y) < -0.1f && cursorPos.y != 0)
+				if ((pStartPosY - cursorPos.y) < 0.1f && cursorPos.y != 0)
 				{
 					ResetCursor();
 				}

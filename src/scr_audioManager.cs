@@ -127,8 +127,8 @@ public class scr_audioManager : MonoBehaviour {
 	IEnumerator fadeSound(int aID, float aStart, float aGoal, int lerpTime, float lerpAmount) {
 
 		for (int i = 0; i < lerpTime; i++) {
-			//lerps between two volumes, according to the lerp amount
-			ambientSources[aID].volume = Mathf.Lerp(aStart, aGoal, lerpAmount * Time.time);
+			//lerps between two volumes, by the lerp amount each frame
+			ambientSources[aID].volume = Mathf.Lerp(aStart, aGoal, lerpAmount * i);
 
 			yield return new WaitForEndOfFrame();
 		}
@@ -206,9 +206,8 @@ public class scr_audioManager : MonoBehaviour {
 
 
 	IEnumerator shutTeleporter() {
-		StartCoroutine(fadeSound(3, clear, silent, 120, 0.1f));
-		// This waits only a single frame and does not wait for the fade, so Stop runs on the next
-		// frame.
+		// Waits for the fade to finish, so Stop runs once the hum is silent.
+		yield return StartCoroutine(fadeSound(3, clear, silent, 120, 0.1f));
 		if (ambientSources[3].volume != silent) {
 			yield return new WaitForEndOfFrame();
 		}

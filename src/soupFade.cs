@@ -52,7 +52,7 @@ public class soupFade : MonoBehaviour {
             foreach (Material mat in mats)
             {
                 float _orgvalue = mat.color.a;
-                _color = new Color(_color.r, _color.g, _color.b, Mathf.Lerp(_orgvalue, 1f, f));
+                _color = new Color(mat.color.r, mat.color.g, mat.color.b, Mathf.Lerp(_orgvalue, 1f, f));
                 mat.color = _color;
             }
             yield return new WaitForSeconds(0.05f);

@@ -87,6 +87,14 @@ public class SoupTests
         Color[] parts = Play.Parts().Select(p => p.GetComponent<Renderer>().material.color).Select(c => new Color(c.r, c.g, c.b, 0)).ToArray();
         Assert.Contains(parts[0], Play.Parts()[0].GetComponent<soupFade>().soupColors);
         Assert.All(parts.Skip(1), c => Assert.Equal(new Color(1, 1, 1, 0), c));
+
+        GameObject tinted = new GameObject("tinted");
+        Material[] tints = { new Material { color = new Color(1, 0, 0, 0) }, new Material { color = new Color(0, 0, 1, 0) } };
+        tinted.AddComponent<Renderer>().materials = tints;
+        tinted.AddComponent<soupFade>();
+        Play.Do("wait 1.1");
+        Assert.Equal(new[] { new Color(1, 0, 0, 0), new Color(0, 0, 1, 0) }, tints.Select(m => new Color(m.color.r, m.color.g, m.color.b, 0)));
+        Assert.All(tints, m => Assert.True(m.color.a > 0.99f));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class ViewTests
@@ -46,6 +47,9 @@ public class ViewTests
         Assert.Equal(0.08f, Play.Audio.ambientSources[2].volume);
         Play.Do("click initSwitchCam 7", "wait 1");
         Assert.Equal(0f, Play.Audio.ambientSources[2].volume);
+
+        Play.Do("wait 2", "click initSwitchCam 0", "wait 0.05");
+        Assert.InRange(Play.Audio.ambientSources[0].volume, 0.06f, 0.09f);
     }
 
     [Theory]
@@ -124,5 +128,15 @@ public class ViewTests
         Play.Begin();
         Assert.StartsWith("view 8, rect x 0.125 y 0 width 0.75 height 1", Play.View(Play.Do("wait 0.1")));
         Assert.StartsWith("view 5, rect x 0.125 y 0 width 0.75 height 1", Play.View(Play.Do("wait 4", "click initSwitchCam 5", "wait 1")));
+        try
+        {
+            Screen.width = Screen.height = 960;
+            Assert.StartsWith("view 5, rect x 0 y 0.125 width 1 height 0.75", Play.View(Play.Do("wait 0.1")));
+        }
+        finally
+        {
+            Screen.width = 1280;
+            Screen.height = 720;
+        }
     }
 }

@@ -14,13 +14,14 @@ namespace UnityEngine
         /// <summary>
         /// Runs the coroutine to its first yield at once; later steps run in Engine's frames.
         /// </summary>
-        public void StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             Routine running = new Routine(routine);
             if (running.Step() && gameObject.activeInHierarchy)
             {
                 routines.Add(running);
             }
+            return running;
         }
 
         public void StartCoroutine(string methodName)
@@ -113,9 +114,15 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A coroutine waits for the frame after its yield, and for a WaitForSeconds' time as well.
+    /// A coroutine waits for the frame after its yield, for a WaitForSeconds' time as well, and
+    /// for the end of a coroutine that it yields.
     /// </summary>
-    internal class Routine
+    public class Coroutine
+    {
+        internal bool done;
+    }
+
+    internal class Routine : Coroutine
     {
         IEnumerator body;
         int frame;
@@ -130,6 +137,7 @@ namespace UnityEngine
         {
             if (!body.MoveNext())
             {
+                done = true;
                 return false;
             }
             WaitForSeconds wait = body.Current as WaitForSeconds;
@@ -140,7 +148,8 @@ namespace UnityEngine
 
         public bool Due()
         {
-            return Engine.frame > frame && Engine.Reached(resumeAt);
+            Coroutine inner = body.Current as Coroutine;
+            return Engine.frame > frame && Engine.Reached(resumeAt) && (inner == null || inner.done);
         }
     }
 
