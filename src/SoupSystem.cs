@@ -448,11 +448,12 @@ public class SoupSystem : MonoBehaviour
             ingredientRedList.Add(sp.ingredientBRed);
         }
 
-        bool containsSolid = false;
-        bool containsCoconut = false;
+        bool containsBowl = false;
+        bool containsCup = false;
         bool containsHat = false;
+        bool containsCoconut = false;
         bool containsSpoon = false;
-        bool containsConcreteTrowel = false;
+        bool containsIceCreamScoop = false;
         bool containsChopsticks = false;
         bool containsFork = false;
         bool containsStraw = false;
@@ -509,10 +510,10 @@ public class SoupSystem : MonoBehaviour
         foreach(HLP.containerProps cp in containerList)
         {
             if (cp == HLP.containerProps.Bowl)
-                containsSolid = true;
+                containsBowl = true;
             else
             {
-                containsSolid = false;
+                containsBowl = false;
                 break;
             }
         }
@@ -520,10 +521,10 @@ public class SoupSystem : MonoBehaviour
         foreach (HLP.containerProps cp in containerList)
         {
             if (cp == HLP.containerProps.Cup)
-                containsCoconut = true;
+                containsCup = true;
             else
             {
-                containsCoconut = false;
+                containsCup = false;
                 break;
             }
         }
@@ -542,19 +543,19 @@ public class SoupSystem : MonoBehaviour
         foreach (HLP.containerProps cp in containerList)
         {
             if (cp == HLP.containerProps.Coconut)
-                containsConcreteTrowel = true;
+                containsCoconut = true;
             else
             {
-                containsConcreteTrowel = false;
+                containsCoconut = false;
                 break;
             }
         }
 
-        if (containsSolid)
+        if (containsBowl)
         {
             containerText = "It must be served in a bowl";
         }
-        else if (containsCoconut)
+        else if (containsCup)
         {
             containerText = "It must be served in a cup";
         }
@@ -562,7 +563,7 @@ public class SoupSystem : MonoBehaviour
         {
             containerText = "It must be served in a hat";
         }
-        else if (containsConcreteTrowel)
+        else if (containsCoconut)
         {
             containerText = "It must be served in a coconut";
         }
@@ -580,8 +581,7 @@ public class SoupSystem : MonoBehaviour
             containerText = "It can be served in anything";
         }
 
-        // Utensil loops use the same all-match rule. containsConcreteTrowel is reassigned here, so
-        // its container result no longer matters after this point.
+        // Utensil loops use the same all-match rule.
         foreach (HLP.utensilProps up in utensilList)
         {
             if (up == HLP.utensilProps.Spoon)
@@ -596,10 +596,10 @@ public class SoupSystem : MonoBehaviour
         foreach (HLP.utensilProps up in utensilList)
         {
             if (up == HLP.utensilProps.Ice_cream_scoop)
-                containsConcreteTrowel = true;
+                containsIceCreamScoop = true;
             else
             {
-                containsConcreteTrowel = false;
+                containsIceCreamScoop = false;
                 break;
             }
         }
@@ -641,7 +641,7 @@ public class SoupSystem : MonoBehaviour
         {
             utensilText = "It must be eaten with a spoon";
         }
-        else if (containsConcreteTrowel)
+        else if (containsIceCreamScoop)
         {
             utensilText = "It must be eaten with an ice cream scoop";
         }
