@@ -1260,9 +1260,7 @@ public class SoupSystem : MonoBehaviour
             return null;
         }
 
-        GameObject temp = Instantiate(input, new Vector3(parent.transform.position.x, parent.transform.position.y, parent.transform.position.z), Quaternion.identity, parent.transform) as GameObject;
-
-        return temp;
+        return Instantiate(input, parent.transform.position, Quaternion.identity, parent.transform);
     }
 
     static GameObject AssignPrefabIngB(GameObject input, GameObject parent)
@@ -1273,8 +1271,6 @@ public class SoupSystem : MonoBehaviour
             return null;
         }
 
-        GameObject temp = Instantiate(input, new Vector3(parent.transform.position.x, parent.transform.position.y, parent.transform.position.z), Quaternion.Euler(0, 180, 0), parent.transform) as GameObject;
-
-        return temp;
+        return Instantiate(input, parent.transform.position, Quaternion.Euler(0, 180, 0), parent.transform);
     }
 }

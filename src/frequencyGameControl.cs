@@ -445,7 +445,7 @@ public class frequencyGameControl : MonoBehaviour {
 
 		//these two cases make the frequency vary wildly, from high diffreneces in peaks to small ones
 		//direction up or down and height is random
-		dirUP = Random.Range(0, 2) == 0 ? true : false;
+		dirUP = Random.Range(0, 2) == 0;
 		amplitude = Random.Range(1.0f, 5.0f);
 
 		//the amplitude of the goal will increase if set is true
@@ -704,7 +704,7 @@ public class frequencyGameControl : MonoBehaviour {
 
 	void SpawnCollisionPoint()
 	{
-		Instantiate(collisionPoint, new Vector3(curveSpawner.position.x, curveSpawner.position.y, curveSpawner.position.z), Quaternion.identity, this.transform);
+		Instantiate(collisionPoint, curveSpawner.position, Quaternion.identity, this.transform);
 	}
 
 	bool CheckCollision()//returns whether there is a collision point near the cursor

@@ -13,8 +13,7 @@ public class moveCollisionPoint : MonoBehaviour {
 	
 	void Start()
 	{
-		var temp = this.transform.parent;
-		curveSpawner = temp.gameObject;
+		curveSpawner = this.transform.parent.gameObject;
 		curveSpawnerScript = curveSpawner.GetComponent<frequencyGameControl>();
 		// Offset is read once at spawn; a later change on the parent does not reach this point.
 		offset = curveSpawnerScript.offset;
