@@ -605,7 +605,7 @@ public class frequencyGameControl : MonoBehaviour {
 		float reduceSpeed = 0.5f;
 
 		//first, all peaks are lowered
-		float maxHeight = Mathf.Abs(pointCache[0].y); //setting to index0 avoids mistakes
+		float peakHeight = Mathf.Abs(pointCache[0].y); //setting to index0 avoids mistakes
 
 		//this resetting stuff is repeated in case these variables were not reset properly in countdown
 		dirUP = true;
@@ -624,13 +624,13 @@ public class frequencyGameControl : MonoBehaviour {
 		for (int i = 1; i < lineLength; i++) {
 
 			//checks for the maximum height of the line (disregarding direction, meaning we get the absolute value)
-			if (Mathf.Abs(pointCache[i].y) > maxHeight) {
-				maxHeight = Mathf.Abs(pointCache[i].y);
+			if (Mathf.Abs(pointCache[i].y) > peakHeight) {
+				peakHeight = Mathf.Abs(pointCache[i].y);
 			}
 		}
 
 		//this is guessing how long the 'flatten' function will take based on the reduce speed
-		int flattenTime = (int)Mathf.Round(maxHeight / reduceSpeed);
+		int flattenTime = (int)Mathf.Round(peakHeight / reduceSpeed);
 		Debug.Log(flattenTime);
 
 		//for however many iterations this is going to run
