@@ -144,12 +144,12 @@ public class scr_audioManager : MonoBehaviour {
 		oneShots.Play();
 	}
 
-	//these methods ar called from the commS1 script
-	public void trashSoup(bool coconut, bool liquid, bool cutlery){
+	//these methods are called from SoupSystem
+	public void trashSoup(bool coconut, bool solid, bool cutlery){
 		// isTrashing stops a second sequence from overlapping one that has not finished.
 		if (!isTrashing) {
 
-			StartCoroutine(playSoupSounds(coconut, liquid, cutlery));
+			StartCoroutine(playSoupSounds(coconut, solid, cutlery));
 
 		}
 	}
@@ -158,8 +158,7 @@ public class scr_audioManager : MonoBehaviour {
 
 		isTrashing = true;
 
-		// Source 2 plays clip 0 when solid, clip 1 otherwise; the public method's liquid argument
-		// is passed in as solid.
+		// Source 2 plays clip 0 when solid, clip 1 otherwise.
 		if (solid) { trashSoupSounds[2].clip = trashSoupClips[0];}
 		else { trashSoupSounds[2].clip = trashSoupClips[1];}
 
@@ -219,7 +218,7 @@ public class scr_audioManager : MonoBehaviour {
 	}
 
 	public void startSoundFade(int lerpTime) {
-			StartCoroutine(fadeSound(0, 0, mid, lerpTime, 0.2f));
+			StartCoroutine(fadeSound(0, silent, mid, lerpTime, 0.2f));
 	}
 
 	//bonus feature methods
